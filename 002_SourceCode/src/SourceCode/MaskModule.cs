@@ -1,0 +1,15 @@
+using static MoreSlugcats.VultureMaskGraphics;
+
+namespace SkyMasks;
+
+public class MaskModule
+{
+    private System.WeakReference<MoreSlugcats.VultureMaskGraphics> maskRef;
+    public int startSprite;
+
+    public MaskModule(MoreSlugcats.VultureMaskGraphics mask)
+    {
+        maskRef = new System.WeakReference<MoreSlugcats.VultureMaskGraphics>(mask);
+    }
+
+}
