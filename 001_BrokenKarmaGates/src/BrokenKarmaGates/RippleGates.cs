@@ -35,5 +35,21 @@ namespace RippleGates
         }
 
         public delegate bool orig_get_MeetRequirement(RegionGate self);
+
+        public bool RegionGate_get_MeetRequirement(orig_get_MeetRequirement orig, RegionGate self)
+        {
+            if (!(self.room.game.session is StoryGameSession session)) return orig(self);
+            DeathPersistentSaveData save = session.saveState.deathPersistentSaveData;
+            float rippleLevel = save.maximumRippleLevel;
+            save.maximumRippleLevel = 0f;
+            try
+            {
+                return orig(self);
+            }
+            finally
+            {
+                save.maximumRippleLevel = rippleLevel;
+            }
+        }
     }
 }
