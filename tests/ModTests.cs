@@ -5,7 +5,6 @@ using Xunit;
 
 public class ModTests
 {
-    // Enables both plugins and initialises the mods once, as the game does.
     static ModTests() => Game.Start();
 
     [Fact]
@@ -30,6 +29,8 @@ public class ModTests
         Assert.Equal(new[] { sprites[6], sprites[3], sprites[4], sprites[5] }, rCam.ReturnFContainer("Midground").children);
         graphics.SetVisible(sLeaser, false);
         Assert.All(sprites.Skip(3).Take(4), sprite => Assert.False(sprite.isVisible));
+        graphics.DrawSprites(sLeaser, rCam, 1f, default);
+        Assert.Empty(Game.Shown(sLeaser));
     }
 
     [Fact]

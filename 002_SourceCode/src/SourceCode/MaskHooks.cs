@@ -111,7 +111,7 @@ public class MaskHooks
 
             for (int o = 0; o < (maskSpriteName == "AntelopeMask" ? 5 : 4); o++)
             {
-                sLeaser.sprites[module.startSprite + o].isVisible = true;
+                sLeaser.sprites[module.startSprite + o].isVisible = module.visible;
                 sLeaser.sprites[module.startSprite + o].scaleX = Mathf.Sign(maskAngle);
                 sLeaser.sprites[module.startSprite + o].x = sLeaser.sprites[self.firstSprite + o].x;
                 sLeaser.sprites[module.startSprite + o].y = sLeaser.sprites[self.firstSprite + o].y;
@@ -154,6 +154,7 @@ public class MaskHooks
     {
         orig(self, sLeaser, visible);
         if (!modules.TryGetValue(self, out MaskModule module)) return;
+        module.visible = visible;
         for (int i = 0; i < 4; i++)
         {
             sLeaser.sprites[module.startSprite + i].isVisible = visible;

@@ -6,6 +6,7 @@ public class MaskModule
 {
     private System.WeakReference<MoreSlugcats.VultureMaskGraphics> maskRef;
     public int startSprite;
+    public bool visible = true;
 
     public MaskModule(MoreSlugcats.VultureMaskGraphics mask)
     {
