@@ -33,9 +33,9 @@ public class MaskHooks
         modules.Add(self, new MaskModule(self));
     }
 
-    private static void VultureMaskGraphics_AddToContainer(On.MoreSlugcats.VultureMaskGraphics.orig_AddToContainer orig, MoreSlugcats.VultureMaskGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner)
+    private static void VultureMaskGraphics_AddToContainer(On.MoreSlugcats.VultureMaskGraphics.orig_AddToContainer orig, MoreSlugcats.VultureMaskGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContainer)
     {
-        orig(self, sLeaser, rCam, newContatiner);
+        orig(self, sLeaser, rCam, newContainer);
         if (!modules.TryGetValue(self, out MaskModule module)) return;
         if (module.startSprite > 0 && sLeaser.sprites.Length >= module.startSprite + 5)
         {

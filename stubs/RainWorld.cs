@@ -95,11 +95,11 @@ namespace MoreSlugcats
             self.AddToContainer(s, cam, null);
         }, this, sLeaser, rCam);
 
-        public void AddToContainer(SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner) => (Hooks.AddToContainer ?? ((orig, self, s, cam, c) => orig(self, s, cam, c)))((self, s, cam, container) =>
+        public void AddToContainer(SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContainer) => (Hooks.AddToContainer ?? ((orig, self, s, cam, c) => orig(self, s, cam, c)))((self, s, cam, container) =>
         {
             container ??= cam.ReturnFContainer("Items");
             for (int i = self.firstSprite; i < self.firstSprite + 3; i++) container.AddChild(s.sprites[i]);
-        }, this, sLeaser, rCam, newContatiner);
+        }, this, sLeaser, rCam, newContainer);
 
         public void DrawSprites(SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos) => (Hooks.DrawSprites ?? ((orig, self, s, cam, t, pos) => orig(self, s, cam, t, pos)))((self, s, cam, t, pos) =>
         {
@@ -135,7 +135,7 @@ namespace On.MoreSlugcats
         public delegate void orig_ctor_PhysicalObject_AbstractVultureMask_int(MaskGraphics self, PhysicalObject attached, VultureMask.AbstractVultureMask abstractMask, int firstSprite);
         public delegate void orig_ctor_PhysicalObject_MaskType_int_string(MaskGraphics self, PhysicalObject attached, VultureMask.MaskType type, int firstSprite, string overrideSprite);
         public delegate void orig_InitiateSprites(MaskGraphics self, SpriteLeaser sLeaser, RoomCamera rCam);
-        public delegate void orig_AddToContainer(MaskGraphics self, SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner);
+        public delegate void orig_AddToContainer(MaskGraphics self, SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContainer);
         public delegate void orig_DrawSprites(MaskGraphics self, SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos);
         public delegate void orig_SetVisible(MaskGraphics self, SpriteLeaser sLeaser, bool visible);
 
