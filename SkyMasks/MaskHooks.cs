@@ -145,7 +145,7 @@ public class MaskHooks
         {
             for (int j = 0; j < 5; j++)
             {
-                sLeaser.sprites[self.firstSprite + j].color = new UnityEngine.Color(1f, 1f, 1f);
+                sLeaser.sprites[self.firstSprite + j].color = Color.white;
             }
         }
     }
